@@ -1,0 +1,10 @@
+/*
+ * Carries one Close flag and has no behaviour of its own.
+ */
+namespace Immediate.Orvar.Messages
+{
+    public class CloseProgramMessage
+    {
+        public bool Close { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Carries no data; its type alone is the signal.
+ */
+namespace Immediate.Orvar.Messages
+{
+    public class WindowLoadedMessage
+    {
+    }
+}
