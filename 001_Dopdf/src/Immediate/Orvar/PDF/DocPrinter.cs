@@ -50,7 +50,7 @@ namespace Immediate.Orvar.PDF
                 Document doc = new Document();
                 PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
                 doc.SetMargins(50, 50, 50, 50);
-                doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.LETTER.Width, PageSize.LETTER.Height));
+                doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.Letter.Width, PageSize.Letter.Height));
 
                 log.Trace("Opening Document");
                 doc.Open();
@@ -730,7 +730,7 @@ namespace Immediate.Orvar.PDF
             Document doc = new Document();
             PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
             doc.SetMargins(50, 50, 50, 50);
-            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.LETTER.Width, PageSize.LETTER.Height));
+            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.Letter.Width, PageSize.Letter.Height));
 
             doc.Open();
 
@@ -766,7 +766,7 @@ namespace Immediate.Orvar.PDF
             Document doc = new Document();
             PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
             doc.SetMargins(50, 50, 50, 50);
-            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.LETTER.Width, PageSize.LETTER.Height));
+            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.Letter.Width, PageSize.Letter.Height));
 
             doc.Open();
 
@@ -922,7 +922,7 @@ namespace Immediate.Orvar.PDF
             Document doc = new Document();
             PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
             doc.SetMargins(50, 50, 50, 50);
-            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.LETTER.Width, PageSize.LETTER.Height));
+            doc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.Letter.Width, PageSize.Letter.Height));
 
             doc.Open();
 
