@@ -14,7 +14,7 @@ namespace Immediate.Orvar.ViewModel
 
     using Immediate.Orvar.Views;
 
-    using GalaSoft.MvvmLight.Command;
+    using GalaSoft.MvvmLight.CommandWpf;
 
     using Newtonsoft.Json;
 
@@ -259,7 +259,7 @@ namespace Immediate.Orvar.ViewModel
                             if (keyStatus || deserialized.licensing_status == "NEW")
                             {
                                 licenceservice.StoreLicense();
-                                LicenceView.CloseWindow();
+                                LicenceView.CloseWindow(false);
                             }
                             else
                             {
@@ -293,7 +293,7 @@ namespace Immediate.Orvar.ViewModel
                                 if (keyStatus || deserialized.licensing_status == "NEW")
                                 {
                                     licenceservice.StoreLicense();
-                                    LicenceView.CloseWindow();
+                                    LicenceView.CloseWindow(false);
                                 }
                                 else
                                 {
@@ -333,19 +333,15 @@ namespace Immediate.Orvar.ViewModel
 
             switch (isActivated)
             {
-                case ValidateLicenseResult.Valid:
-                    LicenceView.CloseWindow();
+                case ValidateLicenseResult.LicenseOK:
+                    LicenceView.CloseWindow(false);
                     break;
 
 
-                case ValidateLicenseResult.Incorrect:
+                case ValidateLicenseResult.InvalidLicense:
                     LicenceLabelText = "Podana licencja jest nieprawidłowa, wybierz poprawny plik. W przypadku dalszych problemów skontaktuj się z FenraTia";
                     break;
-                case ValidateLicenseResult.SavingError:
-                    LicenceLabelText = "Program uległ uszkodzeniu, skontaktuj się z FenraTia";
-                    break;
-
-                case ValidateLicenseResult.FileReadError:
+                case ValidateLicenseResult.InternalError:
                     LicenceLabelText = "Program uległ uszkodzeniu, skontaktuj się z FenraTia";
                     break;
             }

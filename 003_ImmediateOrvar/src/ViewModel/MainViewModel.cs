@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Immediate.Orvar.Data.DataObjects;
 using Immediate.Orvar.Data.Interfaces;
 using Immediate.Orvar.Views;

@@ -8,7 +8,7 @@
 using System;
 using System.Collections.ObjectModel;
 using Immediate.Orvar.Views;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Immediate.Orvar.Data.Interfaces;
 using Immediate.Orvar.Data.DataObjects;
 using GalaSoft.MvvmLight;

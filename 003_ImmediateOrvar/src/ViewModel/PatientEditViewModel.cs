@@ -6,7 +6,7 @@
  * patient sends ForceRefresh so the list reloads.
  */
 using System;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using Immediate.Orvar.Data.DataObjects;

@@ -120,7 +120,7 @@ namespace Immediate.Orvar.ViewModel
             switch (licenceservice.ValidateLicense())
             {
                 /*Valid license*/
-                case ValidateLicenseResult.Success:
+                case ValidateLicenseResult.LicenseOK:
                     {
                         log.Trace("Licence ok");
                         // Passing false here matches the two licence-dialog paths, as opposed to
@@ -142,7 +142,7 @@ namespace Immediate.Orvar.ViewModel
                         VerifyLicenceViewControl.CloseWindow(false);
                         break;
                     }
-                case ValidateLicenseResult.ExpiredOrModified:
+                case ValidateLicenseResult.InvalidLicense:
                     {
                         log.Trace("Invalid Licence Case Detected");
                         LicenceView licenseView = new LicenceView();
@@ -164,7 +164,7 @@ namespace Immediate.Orvar.ViewModel
                         BtnVisible = Visibility.Visible;
                         break;
                     }
-                case ValidateLicenseResult.PublicKeyError:
+                case ValidateLicenseResult.PublicKeyMissing:
                     {
                         log.Trace("Public Key Missing");
                         LabelText = "Program uległ uszkodzeniu, skontaktuj się z FenraTia. Brak klucza publicznego.";

@@ -10,7 +10,7 @@ using System.Diagnostics.CodeAnalysis;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Immediate.Orvar.Data.Interfaces;
 using Immediate.Orvar.Data;
 using Immediate.Orvar.Design;

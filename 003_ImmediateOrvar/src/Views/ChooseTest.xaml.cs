@@ -8,3 +8,19 @@ namespace Immediate.Orvar.Views
 		void CloseWindow();
 	}
 }
+
+namespace Immediate.Orvar.Views
+{
+	public partial class ChooseTestView : System.Windows.Window, IChooseTest
+	{
+		public ChooseTestView()
+		{
+			InitializeComponent();
+		}
+
+		public void CloseWindow()
+		{
+			Close();
+		}
+	}
+}

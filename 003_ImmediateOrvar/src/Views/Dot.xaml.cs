@@ -8,3 +8,24 @@ namespace Immediate.Orvar.Views
         void CloseWindow();
     }
 }
+
+namespace Immediate.Orvar.Views
+{
+    public partial class DotView : System.Windows.Window, IDot
+    {
+        public DotView()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ((ViewModel.DotViewModel)DataContext).MouseClickCommand.Execute(null);
+        }
+
+        public void CloseWindow()
+        {
+            Close();
+        }
+    }
+}

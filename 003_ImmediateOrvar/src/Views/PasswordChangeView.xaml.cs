@@ -10,3 +10,29 @@ namespace Immediate.Orvar.Views
         string getNewPassword2();
     }
 }
+
+namespace Immediate.Orvar.Views
+{
+    public partial class PasswordChangeView : System.Windows.Controls.UserControl, IPasswordChange
+    {
+        public PasswordChangeView()
+        {
+            InitializeComponent();
+        }
+
+        public string getPassword()
+        {
+            return CurrentPassword.Password;
+        }
+
+        public string getNewPassword()
+        {
+            return NewPassword.Password;
+        }
+
+        public string getNewPassword2()
+        {
+            return NewPassword2.Password;
+        }
+    }
+}

@@ -8,3 +8,19 @@ namespace Immediate.Orvar.Views
         string getPassword();
     }
 }
+
+namespace Immediate.Orvar.Views
+{
+    public partial class TitleScreenView : System.Windows.Controls.UserControl, ITitleScreen
+    {
+        public TitleScreenView()
+        {
+            InitializeComponent();
+        }
+
+        public string getPassword()
+        {
+            return PasswordInput.Password;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Immediate.Orvar
+{
+    public partial class App : Application
+    {
+    }
+}

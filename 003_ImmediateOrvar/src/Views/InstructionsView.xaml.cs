@@ -1,0 +1,10 @@
+namespace Immediate.Orvar.Views
+{
+    public partial class InstructionsView : System.Windows.Window
+    {
+        public InstructionsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
