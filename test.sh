@@ -1,6 +1,12 @@
 #!/usr/bin/env bash
-# One command: sets up Mono and MariaDB (setup.sh), then builds the solution and runs all tests.
+# One command: sets up Mono and MariaDB (setup.sh), builds the solution, starts the licence server
+# stand-in on the APIUrl of the secure config, runs all tests and stops the stand-in.
 set -euo pipefail
 cd "$(dirname "$0")"
 bash setup.sh
-dotnet test ImmediateOrvar.sln
+dotnet build ImmediateOrvar.sln
+url=$(grep '^APIUrl=' 003_ImmediateOrvar/secure.config | cut -d= -f2-)
+mono stubs/LicenceServer/bin/Debug/net48/LicenceServer.exe "$url" > licence-server.log 2>&1 &
+server=$!
+trap 'kill $server 2>/dev/null || true' EXIT
+dotnet test ImmediateOrvar.sln --no-build

@@ -28,3 +28,8 @@ CREATE TABLE IF NOT EXISTS Licenses (
   Series LONGTEXT NOT NULL,
   Value LONGTEXT NOT NULL
 ) DEFAULT CHARSET=utf8mb4;
+
+-- The public key (series PU1) that LicensingService hands to Baldr.Client for the secure config.
+INSERT INTO CryptoKeys (Series, Value)
+SELECT 'PU1', 'PU1-PUBLIC-KEY' FROM DUAL
+WHERE NOT EXISTS (SELECT 1 FROM CryptoKeys WHERE Series = 'PU1');

@@ -259,6 +259,7 @@ namespace Immediate.Orvar.ViewModel
                             if (keyStatus || deserialized.licensing_status == "NEW")
                             {
                                 licenceservice.StoreLicense();
+                                Activated = true;
                                 LicenceView.CloseWindow(false);
                             }
                             else
@@ -293,6 +294,7 @@ namespace Immediate.Orvar.ViewModel
                                 if (keyStatus || deserialized.licensing_status == "NEW")
                                 {
                                     licenceservice.StoreLicense();
+                                    Activated = true;
                                     LicenceView.CloseWindow(false);
                                 }
                                 else
@@ -334,6 +336,7 @@ namespace Immediate.Orvar.ViewModel
             switch (isActivated)
             {
                 case ValidateLicenseResult.LicenseOK:
+                    Activated = true;
                     LicenceView.CloseWindow(false);
                     break;
 
