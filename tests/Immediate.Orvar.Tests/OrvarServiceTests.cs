@@ -12,7 +12,7 @@ namespace Immediate.Orvar.Tests
     {
         private readonly OrvarService service = new OrvarService();
 
-        private static Patient NewPatient()
+        internal static Patient NewPatient()
         {
             return new Patient { Name = "Jan", Surname = "T" + Guid.NewGuid().ToString("N").Substring(0, 12), Birthday = "07.03.1985", Sex = "mężczyzna" };
         }
