@@ -9,6 +9,8 @@
  */
 using System;
 using System.Linq;
+using System.IO;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight;
@@ -195,9 +197,46 @@ namespace Immediate.Orvar.ViewModel {
         }
 
         public void ImportDatabase() {
+            try
+            {
+                log.Trace("Import Database called");
+                OpenFileDialog openFileDialog = new OpenFileDialog() { Filter = "Plik XML (*.xml)|*.xml" };
+                if (openFileDialog.ShowDialog() == true)
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(ObservableCollection<Patient>));
+                    using (var stream = File.OpenRead(openFileDialog.FileName))
+                    {
+                        var patients = (ObservableCollection<Patient>)serializer.Deserialize(stream);
+                        foreach (var patient in patients)
+                            _dataService.Save(patient);
+                    }
+                    Messenger.Default.Send(new ForceRefresh() { Force = true });
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error("Import Database failed", ex);
+            }
         }
 
         public void ExportDatabase() {
+            try
+            {
+                log.Trace("Export Database called");
+                SaveFileDialog saveFileDialog = new SaveFileDialog() { Filter = "Plik XML (*.xml)|*.xml", DefaultExt = "xml" };
+                if (saveFileDialog.ShowDialog() == true)
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(ObservableCollection<Patient>));
+                    using (var stream = File.Create(saveFileDialog.FileName))
+                    {
+                        serializer.Serialize(stream, _dataService.Refresh());
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error("Export Database failed", ex);
+            }
         }
 
         /// <summary>
