@@ -9,5 +9,6 @@ url=$(grep '^APIUrl=' 003_ImmediateOrvar/secure.config | cut -d= -f2-)
 mono stubs/LicenceServer/bin/Debug/net48/LicenceServer.exe "$url" > licence-server.log 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
-for i in $(seq 1 50); do curl -s -o /dev/null "$url" && break; sleep 0.2; done
+hostport=${url#*://}; hostport=${hostport%%/*}
+for i in $(seq 1 50); do (exec 3<>"/dev/tcp/${hostport%:*}/${hostport#*:}") 2>/dev/null && break; sleep 0.2; done
 dotnet test ImmediateOrvar.sln --no-build
