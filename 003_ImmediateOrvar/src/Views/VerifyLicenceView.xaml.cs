@@ -17,12 +17,22 @@ namespace Immediate.Orvar.Views
             ((VerifyLicenceViewModel)DataContext).windowLoaded();
         }
 
+        /// <summary>
+        /// Only CloseWindow(false) lets the program go on; any other way of closing this window,
+        /// the button or the title bar, ends it, so the licence check cannot be skipped.
+        /// </summary>
         public void CloseWindow(bool closeApp)
         {
-            if (closeApp)
+            checkPassed = !closeApp;
+            Close();
+        }
+
+        private bool checkPassed;
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!checkPassed)
                 Messenger.Default.Send(new CloseProgramMessage() { Close = true });
-            else
-                Close();
         }
     }
 }
