@@ -1,7 +1,7 @@
 /*
  * STAND-IN for the maker's licensing client Baldr.Client, which is not to be had.
- * It holds only the members that LicensingService calls. It does no cryptography: the key is kept
- * but not used, and LoadConfig reads the secure config as plain "Name=Value" lines.
+ * It holds only the members that LicensingService calls. It does no cryptography: the key is taken
+ * and not used, and LoadConfig reads the secure config as plain "Name=Value" lines.
  */
 using System;
 using System.Collections.Generic;
@@ -10,11 +10,8 @@ namespace Baldr.Client
 {
     public class SecureConfigManager
     {
-        private readonly string key;
-
         public SecureConfigManager(string key)
         {
-            this.key = key;
         }
 
         public SecureConfig LoadConfig(string text)
