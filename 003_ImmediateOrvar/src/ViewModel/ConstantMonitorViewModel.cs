@@ -1337,6 +1337,7 @@ namespace Immediate.Orvar.ViewModel
             Mouse.OverrideCursor = null;
             StopTimer();
             StopSmallTimer();
+            Messenger.Default.Unregister(this);
         }
         #endregion
     }

@@ -3,7 +3,7 @@
  * numbers, shows a modal instruction dialog and places the first practice dot. Each hit arrives
  * through ButtonPress, which walks the practice list first. Once that list is used up, ButtonPress
  * switches to the measured list and starts two DispatcherTimers. After 60 one-second ticks,
- * FinalTick stops the timers, saves hits, total clicks and the mean gap between hits for
+ * FinalTick stops the timers, saves hits, clicks beside the dot and the mean gap between hits for
  * SelectedPatient, and closes the window through the IDot control. Every step that can fail logs
  * the error, stops the timers and closes the window after an OK message box.
  */
@@ -105,8 +105,8 @@ namespace Immediate.Orvar.ViewModel
         //komendy od przyciskow i od myszki
         public RelayCommand ButtonCommand { get; set; }
         /// <summary>
-        /// MouseClickCommand counts every click through MouseClick, while ButtonCommand handles
-        /// only hits on the dot through ButtonPress.
+        /// MouseClickCommand counts clicks beside the dot through MouseClick, while ButtonCommand
+        /// handles only hits on the dot through ButtonPress.
         /// </summary>
         public RelayCommand MouseClickCommand { get; set; }
 
@@ -206,7 +206,7 @@ namespace Immediate.Orvar.ViewModel
         public List<int> TestTable;
 
         /// <summary>
-        /// Counts every click during the measured phase, hits included; compileResults stores it in
+        /// Counts clicks beside the dot during the measured phase; compileResults stores it in
         /// wrongAnswers.
         /// </summary>
         public int ClicksTotal;
@@ -397,7 +397,7 @@ namespace Immediate.Orvar.ViewModel
                 // currentPosition equals the number of hits in the measured run, since ButtonPress
                 // raises it once per hit and practice hits never touch it.
                 _dataToSave.correctAnswers = currentPosition;
-                // Stores the total click count from MouseClick, hits included.
+                // Stores the count of clicks beside the dot from MouseClick.
                 _dataToSave.wrongAnswers = ClicksTotal;
                 _dataToSave.averageTime = averageTime();
                 ResultDataCompilator _resultComp = new ResultDataCompilator();

@@ -18,7 +18,7 @@ namespace Immediate.Orvar.Views
             InitializeComponent();
         }
 
-        private void Window_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void Window_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             ((ViewModel.DotViewModel)DataContext).MouseClickCommand.Execute(null);
         }
