@@ -64,6 +64,8 @@ namespace Immediate.Orvar.Tests
             form.CurrentPatient.Surname = "Nowak";
             form.Month = "13";
             Assert.False(form.SavePatientCommand.CanExecute(null));
+            form.Month = "2";
+            Assert.False(form.SavePatientCommand.CanExecute(null));
         }
 
         [Fact]

@@ -24,10 +24,10 @@ namespace Immediate.Orvar.Tests
             try
             {
                 // The date as the test view models write it.
-                var date = DateTime.Now.ToString("dd\\.MM\\.yyyy hh\\;mm");
+                var date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
                 compilator.DotResults(new ResultData { date = date, correctAnswers = 17, wrongAnswers = 21, averageTime = 345 }, patient);
                 compilator.SquaresResults(new ResultData { date = date, correctAnswers = 4, correctLayouts = 6, averageTime = 900, averageFistReactionTime = 700 }, patient);
-                compilator.SurrealityResults(new ResultData { date = date, correctAnswers = 30, wrongAnswers = 9, reactionTime = 60000 }, new SurrealityTable { answer1 = true, answer39 = true }, patient);
+                compilator.SurrealityResults(new ResultData { date = date, correctAnswers = 30, wrongAnswers = 9, reactionTime = 60000 }, new SurrealityTable { answer1 = true, answer39 = true, answer40 = true }, patient);
                 compilator.CMResults(new ResultData { date = date, testType = "CM", correctAnswers = 12 }, patient);
                 compilator.CMResults(new ResultData { date = date, testType = "CM2", correctAnswers = 11 }, patient);
 
@@ -50,6 +50,8 @@ namespace Immediate.Orvar.Tests
                 {
                     var text = string.Join(" ", pdf.GetPages().Select(x => x.Text));
                     Assert.Contains("kot z rogami", text);
+                    // The fortieth scored item has its row too.
+                    Assert.Contains("kot z ryjem", text);
                     Assert.Contains("poprawna", text);
                     Assert.Contains("błędna", text);
                 }

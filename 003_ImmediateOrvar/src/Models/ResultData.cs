@@ -241,7 +241,7 @@ namespace Immediate.Orvar.Models
 
         /// <summary>
         /// Besides the summary numbers, this report needs the per-question SurrealityTable, which
-        /// is turned into a 39-entry list of answer labels.
+        /// is turned into a 40-entry list of answer labels.
         /// </summary>
         public void SurrealityResults(ResultData result, SurrealityTable sTable, Patient patient)
         {
@@ -271,7 +271,7 @@ namespace Immediate.Orvar.Models
         }
 
         /// <summary>
-        /// Reads answer1 through answer39 in order, so index i holds question i+1. A null sTable
+        /// Reads answer1 through answer40 in order, so index i holds question i+1. A null sTable
         /// throws on the first read, which is logged and turns into a null return rather than a
         /// partial list.
         /// </summary>
@@ -321,6 +321,7 @@ namespace Immediate.Orvar.Models
                 results.Add(getString(sTable.answer37));
                 results.Add(getString(sTable.answer38));
                 results.Add(getString(sTable.answer39));
+                results.Add(getString(sTable.answer40));
 
                 return results;
             }

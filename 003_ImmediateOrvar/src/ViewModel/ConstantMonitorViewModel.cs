@@ -589,7 +589,7 @@ namespace Immediate.Orvar.ViewModel
                 resultData.averageTime = this.calculateAverageTime();
                 // The backslashes escape the dots and the semicolon so they appear literally,
                 // giving day.month.year followed by hour;minute.
-                resultData.date = DateTime.Now.ToString("dd\\.MM\\.yyyy hh\\;mm");
+                resultData.date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
 
                 // Any level other than "1" is saved as type "CM2".
                 if(level.Equals("1"))

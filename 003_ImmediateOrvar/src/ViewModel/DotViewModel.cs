@@ -393,7 +393,7 @@ namespace Immediate.Orvar.ViewModel
                 ResultData _dataToSave = new ResultData();
                 // The escaped characters make the dot and semicolon literal separators in the
                 // stored text.
-                _dataToSave.date = DateTime.Now.ToString("dd\\.MM\\.yyyy hh\\;mm");
+                _dataToSave.date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
                 // currentPosition equals the number of hits in the measured run, since ButtonPress
                 // raises it once per hit and practice hits never touch it.
                 _dataToSave.correctAnswers = currentPosition;

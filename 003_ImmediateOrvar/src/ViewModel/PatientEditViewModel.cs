@@ -260,8 +260,8 @@ namespace Immediate.Orvar.ViewModel
 
         /// <summary>
         /// Returns true when the date is out of range: day 1–31, month 1–12, year 1901 to the
-        /// current year. Unparsable text counts as 0, so the placeholders "dd", "mm" and "rrrr"
-        /// always fail. Only ranges are checked, not month lengths.
+        /// current year, or a day past the end of its month, such as the 31st of February.
+        /// Unparsable text counts as 0, so the placeholders "dd", "mm" and "rrrr" always fail.
         /// </summary>
         public bool validateDate()
         {
@@ -279,7 +279,8 @@ namespace Immediate.Orvar.ViewModel
             DateTime currentDate = default(DateTime);
             currentDate = DateTime.Now;
 
-            if (!(day > 0 && day < 32 && month > 0 && month < 13 && year > 1900 && year < currentDate.Year + 1))
+            if (!(day > 0 && day < 32 && month > 0 && month < 13 && year > 1900 && year < currentDate.Year + 1)
+                || day > DateTime.DaysInMonth(year, month))
             {
                 return true;
             }

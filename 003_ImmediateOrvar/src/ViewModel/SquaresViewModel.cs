@@ -438,11 +438,12 @@ namespace Immediate.Orvar.ViewModel
         /// </summary>
         public int correctLayouts;
         /// <summary>
-        /// Reaction clock reading taken each time NextQuestion advances, averaged into averageTime.
+        /// Reaction clock reading taken each time NextQuestion advances past a timed trial,
+        /// averaged into averageTime.
         /// </summary>
         public List<int> reactions;
         /// <summary>
-        /// Reaction clock reading at the first click of each round, averaged into
+        /// Reaction clock reading at the first click of each timed round, averaged into
         /// averageFistReactionTime.
         /// </summary>
         public List<int> firstReactions;
@@ -622,8 +623,9 @@ namespace Immediate.Orvar.ViewModel
                 if (ButtonsEnabled)
                 {
                     // AskQuestion sets first to true, so exactly one first-click time is stored
-                    // per round, even when that click deselects a square.
-                    if (first)
+                    // per timed round, even when that click deselects a square; practice rounds
+                    // store none.
+                    if (first && !InTraining)
                     {
                         firstReactions.Add(smallTimeElapsed);
                         first = false;
@@ -1069,17 +1071,18 @@ namespace Immediate.Orvar.ViewModel
                         // The return value isn't needed here; the call matters for updating the
                         // score counters.
                         VerifyAnswer();
+                        // Stores the reaction clock reading at the moment of advancing, which is
+                        // how long the trial's answer phase ran; practice is never stored.
+                        reactions.Add(smallTimeElapsed);
 
                     }
-                    // Stores the reaction clock reading at the moment of advancing, which is how
-                    // long the answer phase ran if it is still counting.
-                    reactions.Add(smallTimeElapsed);
                     CurrentAnswerSequence = null;
                     currentQuestion++;
                     // currentQuestion goes from 0 to 11, so the twelfth advance after practice
                     // ends the test.
                     if (currentQuestion > 11)
                     {
+                        smallStopTimer();
                         compileResults();
                         log.Trace("Compile Result Success, closing test");
                         SquaresViewControl.CloseWindow();
@@ -1127,8 +1130,8 @@ namespace Immediate.Orvar.ViewModel
                 result.correctAnswers = correctSequences;
                 result.correctLayouts = correctLayouts;
                 // The escaped characters give dots in the date and a semicolon between hour and
-                // minute; hh is the 12-hour clock, so 14:05 is written 02;05.
-                result.date = DateTime.Now.ToString("dd\\.MM\\.yyyy hh\\;mm");
+                // minute; HH is the 24-hour clock, so 14:05 is written 14;05.
+                result.date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
                 result.averageTime = getAverage(reactions);
                 result.averageFistReactionTime = getAverage(firstReactions);
                 result.testType = "squares";

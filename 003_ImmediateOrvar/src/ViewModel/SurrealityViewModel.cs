@@ -292,6 +292,7 @@ namespace Immediate.Orvar.ViewModel
                     {
                         // compileResults shows its own final dialog and returns before the window
                         // is closed on the next line.
+                        StopTimer();
                         compileResults();
                         log.Trace("Result compilation finished, closing test");
                         //finish and go back
@@ -370,9 +371,9 @@ namespace Immediate.Orvar.ViewModel
             {
                 log.Debug("Result Compilation Started");
                 ResultData resultData = new ResultData();
-                // The backslashes make the dots and the semicolon literal; hh is the 12-hour
-                // clock, so a time of 14:05 is written as 02;05.
-                resultData.date = DateTime.Now.ToString(@"dd\.MM\.yyyy hh\;mm");
+                // The backslashes make the dots and the semicolon literal; HH is the 24-hour
+                // clock, so a time of 14:05 is written as 14;05.
+                resultData.date = DateTime.Now.ToString(@"dd\.MM\.yyyy HH\;mm");
                 resultData.correctAnswers = correctAnswers;
                 resultData.wrongAnswers = wrongAnswers;
                 resultData.testType = "surreality";
@@ -406,7 +407,7 @@ namespace Immediate.Orvar.ViewModel
            
         }
         /// <summary>
-        /// Copies answers[i] into answer(i+1) for i from 0 to 38, so answers must hold at least 39
+        /// Copies answers[i] into answer(i+1) for i from 0 to 39, so answers must hold at least 40
         /// entries; with fewer, the indexer throws, the error box is shown and null is returned.
         /// </summary>
         public SurrealityTable createSurrealityTable()
@@ -454,6 +455,7 @@ namespace Immediate.Orvar.ViewModel
                 surrealityTable.answer37 = answers[36];
                 surrealityTable.answer38 = answers[37];
                 surrealityTable.answer39 = answers[38];
+                surrealityTable.answer40 = answers[39];
                 return surrealityTable;
             }
             catch (Exception e)

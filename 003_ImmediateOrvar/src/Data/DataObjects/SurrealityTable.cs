@@ -1,6 +1,6 @@
 /*
- * Holds one Surreality test's per-question outcomes as 39 boolean flags.
- * ResultDataCompilator.convertList reads them in order, answer1 through answer39, and maps true to
+ * Holds one Surreality test's per-question outcomes as 40 boolean flags.
+ * ResultDataCompilator.convertList reads them in order, answer1 through answer40, and maps true to
  * the correct-answer label for the PDF report.
  */
 namespace Immediate.Orvar.Data.DataObjects
@@ -53,5 +53,6 @@ namespace Immediate.Orvar.Data.DataObjects
         public bool answer37 { get; set; }
         public bool answer38 { get; set; }
         public bool answer39 { get; set; }
+        public bool answer40 { get; set; }
     }
 }
