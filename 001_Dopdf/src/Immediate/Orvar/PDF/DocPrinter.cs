@@ -129,6 +129,7 @@ namespace Immediate.Orvar.PDF
             catch (Exception e)
             {
                 log.Error("Surreality Results PDF Printer FAILED", e);
+                throw;
             }
         }
 
@@ -1270,12 +1271,14 @@ namespace Immediate.Orvar.PDF
                 System.Drawing.Bitmap temp = Dopdf.Properties.Resources.logo_FenraTia_na_raporty;
                 System.Drawing.ImageConverter _imageConverter = new System.Drawing.ImageConverter();
                 byte[] imgBytes = (byte[])_imageConverter.ConvertTo(temp, typeof(byte[]));
+                temp.Dispose();
                 Image fenratiaImag = Image.GetInstance(imgBytes);
                 fenratiaImag.Alignment = Element.ALIGN_CENTER;
 
                 System.Drawing.Bitmap temp2 = Dopdf.Properties.Resources.logo_BRALETOR_na_raporty;
                 System.Drawing.ImageConverter _imageConverter2 = new System.Drawing.ImageConverter();
                 byte[] imgBytes2 = (byte[])_imageConverter2.ConvertTo(temp2, typeof(byte[]));
+                temp2.Dispose();
                 Image pu1Imag = Image.GetInstance(imgBytes2);
                 pu1Imag.Alignment = Element.ALIGN_CENTER;
 
