@@ -290,9 +290,9 @@ namespace Immediate.Orvar.ViewModel
                     }
                     else
                     {
+                        StopTimer();
                         // compileResults shows its own final dialog and returns before the window
                         // is closed on the next line.
-                        StopTimer();
                         compileResults();
                         log.Trace("Result compilation finished, closing test");
                         //finish and go back
