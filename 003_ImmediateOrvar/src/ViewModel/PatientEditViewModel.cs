@@ -27,7 +27,7 @@ namespace Immediate.Orvar.ViewModel
         private Patient _CurrentPatient;
 
         /// <summary>
-        /// Loading a patient also refills Day, Month and Year from its Birthday and notifies SexToy
+        /// Loading a patient also refills Day, Month and Year from its Birthday and notifies SelectedSex
         /// and the date fields, which depend on it.
         /// </summary>
         public Patient CurrentPatient
@@ -39,7 +39,7 @@ namespace Immediate.Orvar.ViewModel
 
                 CheckDate();
 
-                    RaisePropertyChanged("SexToy");
+                    RaisePropertyChanged("SelectedSex");
                     RaisePropertyChanged("Day");
                     RaisePropertyChanged("Month");
                     RaisePropertyChanged("Year");
@@ -218,7 +218,7 @@ namespace Immediate.Orvar.ViewModel
             ForceRefresh();
         }
 
-        public String[] SexShop
+        public String[] SexOptions
         {
             get { return new string[]{"mężczyzna", "kobieta"}; }
         }
@@ -226,7 +226,7 @@ namespace Immediate.Orvar.ViewModel
         /// <summary>
         /// Reads and writes CurrentPatient.Sex directly, showing null as an empty string.
         /// </summary>
-        public String SexToy
+        public String SelectedSex
         {
             get {
                 if (CurrentPatient.Sex == null)
@@ -241,7 +241,7 @@ namespace Immediate.Orvar.ViewModel
             set
             {
                 CurrentPatient.Sex = value;
-                RaisePropertyChanged("SexToy");
+                RaisePropertyChanged("SelectedSex");
             }
         }
 
