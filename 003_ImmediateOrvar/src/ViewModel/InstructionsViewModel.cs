@@ -49,7 +49,7 @@ namespace Immediate.Orvar.ViewModel
         /// Starts at 0 and becomes 1 once Dismiss runs, so it marks whether the dialog was
         /// dismissed through the command.
         /// </summary>
-        public int i { get; private set; }
+        public int DismissedByCommand { get; private set; }
 
         public RelayCommand DismissCommand { get; set; }
 
@@ -89,7 +89,7 @@ namespace Immediate.Orvar.ViewModel
         //konstruktor klasy InstructionsViewModel
         public InstructionsViewModel()
         {
-            i = 0;
+            DismissedByCommand = 0;
             DismissCommand = new RelayCommand(Dismiss);
         }
 
@@ -101,7 +101,7 @@ namespace Immediate.Orvar.ViewModel
             log.Debug("Dismiss Command Activated");
             // The message is sent before the window closes, so any recipient handles it while the
             // dialog is still open.
-            i = 1;
+            DismissedByCommand = 1;
             closeWindow();
             instructionsWindow.Close();
         }
