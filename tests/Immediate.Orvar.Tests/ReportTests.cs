@@ -26,7 +26,7 @@ namespace Immediate.Orvar.Tests
                 // The date as the test view models write it.
                 var date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
                 compilator.DotResults(new ResultData { date = date, correctAnswers = 17, wrongAnswers = 21, averageTime = 345 }, patient);
-                compilator.SquaresResults(new ResultData { date = date, correctAnswers = 4, correctLayouts = 6, averageTime = 900, averageFistReactionTime = 700 }, patient);
+                compilator.SquaresResults(new ResultData { date = date, correctAnswers = 4, correctLayouts = 6, averageTime = 900, averageFirstReactionTime = 700 }, patient);
                 compilator.SurrealityResults(new ResultData { date = date, correctAnswers = 30, wrongAnswers = 9, reactionTime = 60000 }, new SurrealityTable { answer1 = true, answer39 = true, answer40 = true }, patient);
                 compilator.CMResults(new ResultData { date = date, testType = "CM", correctAnswers = 12 }, patient);
                 compilator.CMResults(new ResultData { date = date, testType = "CM2", correctAnswers = 11 }, patient);

@@ -43,11 +43,11 @@ namespace Immediate.Orvar.Models
         public int averageWrongTime { get; set; }
         /// <summary>
         /// Only the constant monitor report reads noReaction; correctLayouts and
-        /// averageFistReactionTime are read only by the Squares report.
+        /// averageFirstReactionTime are read only by the Squares report.
         /// </summary>
         public int noReaction { get; set; }
         public int correctLayouts { get; set; }
-        public int averageFistReactionTime { get; set; }
+        public int averageFirstReactionTime { get; set; }
         public int SurrealityTableId { get; set; }
     }
 
@@ -356,7 +356,7 @@ namespace Immediate.Orvar.Models
         }
 
         /// <summary>
-        /// Maps averageFistReactionTime to the first-reaction figure and correctAnswers to correct
+        /// Maps averageFirstReactionTime to the first-reaction figure and correctAnswers to correct
         /// sequences; wrongAnswers isn't printed.
         /// </summary>
         public void SquaresResults(ResultData result, Patient patient)
@@ -366,7 +366,7 @@ namespace Immediate.Orvar.Models
                 log.Trace("PDF Data Compiler - Sqares Results called");
                 var docPrinter = new DocPrinter(printPath);
                 var helper = new SquaresResultHelper();
-                helper.averageFirstReaction = result.averageFistReactionTime.ToString() + " miliseknud";
+                helper.averageFirstReaction = result.averageFirstReactionTime.ToString() + " miliseknud";
                 helper.averageTime = result.averageTime.ToString() + " miliseknud";
                 helper.correctLayouts = result.correctLayouts.ToString();
                 helper.correctSequences = result.correctAnswers.ToString();

@@ -444,7 +444,7 @@ namespace Immediate.Orvar.ViewModel
         public List<int> reactions;
         /// <summary>
         /// Reaction clock reading at the first click of each timed round, averaged into
-        /// averageFistReactionTime.
+        /// averageFirstReactionTime.
         /// </summary>
         public List<int> firstReactions;
         /// <summary>
@@ -1133,7 +1133,7 @@ namespace Immediate.Orvar.ViewModel
                 // minute; HH is the 24-hour clock, so 14:05 is written 14;05.
                 result.date = DateTime.Now.ToString("dd\\.MM\\.yyyy HH\\;mm");
                 result.averageTime = getAverage(reactions);
-                result.averageFistReactionTime = getAverage(firstReactions);
+                result.averageFirstReactionTime = getAverage(firstReactions);
                 result.testType = "squares";
                 ResultDataCompilator c = new ResultDataCompilator();
                 c.SquaresResults(result, SelectedPatient);
