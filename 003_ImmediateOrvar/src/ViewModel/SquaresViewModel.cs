@@ -613,7 +613,7 @@ namespace Immediate.Orvar.ViewModel
         /// Handles a square click during the answer phase: the first click of a round stores its
         /// reaction time, then the square is toggled in CurrentAnswerSequence and on screen.
         /// </summary>
-        public void OnButtonClick(Object l)
+        public void OnButtonClick(Object buttonNumber)
         {
             try
             {
@@ -634,7 +634,7 @@ namespace Immediate.Orvar.ViewModel
                     // The command parameter is parsed from its string form, so it has to be the
                     // square's number; anything else throws and ends the test through the handler
                     // below.
-                    int i = int.Parse(l.ToString());
+                    int i = int.Parse(buttonNumber.ToString());
 
                     // Clicking a chosen square again removes it, so CurrentAnswerSequence never
                     // holds duplicates and keeps the order of the remaining clicks.
