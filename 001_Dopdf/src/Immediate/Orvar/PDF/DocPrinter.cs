@@ -473,8 +473,8 @@ namespace Immediate.Orvar.PDF
 
                 PdfPCell relcell = new PdfPCell();
                 PdfPCell rercell = new PdfPCell();
-                String averCorrecTime = String.Format("{0}", currentSurrealityResults.averageWrongTime);
-                Paragraph relcell1 = new Paragraph(averCorrecTime, smallFont);
+                String averWrongTime = String.Format("{0}", currentSurrealityResults.averageWrongTime);
+                Paragraph relcell1 = new Paragraph(averWrongTime, smallFont);
                 Paragraph rercell2 = new Paragraph("Czas średni błędnej odpowiedzi:", smallFont);
                 relcell.AddElement(relcell1);
                 relcell.BorderWidth = 0;
@@ -619,9 +619,9 @@ namespace Immediate.Orvar.PDF
             Paragraph trcell1 = new Paragraph("Data badania:", smallFont);
             Paragraph trcell2 = new Paragraph("Liczba poprawnych reakcji:", smallFont);
             String date = String.Format("{0}", currentDotResults.date);
-            String time = String.Format("{0}", currentDotResults.correctAnswers);
+            String correct = String.Format("{0}", currentDotResults.correctAnswers);
             Paragraph tlcell1 = new Paragraph(date, smallFont);
-            Paragraph tlcell2 = new Paragraph(time, smallFont);
+            Paragraph tlcell2 = new Paragraph(correct, smallFont);
             tlcell.AddElement(tlcell1);
             clcell.AddElement(tlcell2);
             secondcell.AddElement(trcell2);
@@ -684,8 +684,8 @@ namespace Immediate.Orvar.PDF
             PdfPCell tlcell = new PdfPCell();
             PdfPCell screll = new PdfPCell();
             Paragraph trcell2 = new Paragraph("Czas trwania testu:", smallFont);
-            String date = String.Format("60 sekund");
-            Paragraph tlcell1 = new Paragraph(date, smallFont);
+            String duration = "60 sekund";
+            Paragraph tlcell1 = new Paragraph(duration, smallFont);
             tlcell.AddElement(tlcell1);
             screll.AddElement(trcell2);
             tlcell.BorderWidth = 0;
@@ -815,9 +815,9 @@ namespace Immediate.Orvar.PDF
             Paragraph trcell1 = new Paragraph("Data badania:", smallFont);
             Paragraph trcell2 = new Paragraph("Liczba poprawnych reakcji:", smallFont);
             String date = String.Format("{0}", currentConstantMonitorResults.date);
-            String time = String.Format("{0}", currentConstantMonitorResults.correctAnswers);
+            String correct = String.Format("{0}", currentConstantMonitorResults.correctAnswers);
             Paragraph tlcell1 = new Paragraph(date, smallFont);
-            Paragraph tlcell2 = new Paragraph(time, smallFont);
+            Paragraph tlcell2 = new Paragraph(correct, smallFont);
             tlcell.AddElement(tlcell1);
             clcell.AddElement(tlcell2);
             secondcell.AddElement(trcell2);
@@ -971,9 +971,9 @@ namespace Immediate.Orvar.PDF
             Paragraph trcell1 = new Paragraph("Data badania:", smallFont);
             Paragraph trcell2 = new Paragraph("Liczba poprawnie odtworzonych sekwencji:", smallFont);
             String date = String.Format("{0}", currentSquaresResults.date);
-            String time = String.Format("{0}", currentSquaresResults.correctSequences);
+            String sequences = String.Format("{0}", currentSquaresResults.correctSequences);
             Paragraph tlcell1 = new Paragraph(date, smallFont);
-            Paragraph tlcell2 = new Paragraph(time, smallFont);
+            Paragraph tlcell2 = new Paragraph(sequences, smallFont);
             tlcell.AddElement(tlcell1);
             clcell.AddElement(tlcell2);
             secondcell.AddElement(trcell2);
