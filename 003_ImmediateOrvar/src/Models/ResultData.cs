@@ -126,8 +126,6 @@ namespace Immediate.Orvar.Models
 
                     result.years = (t1 - t2) / 10000;
 
-                    TimeSpan t = now.Subtract(born);
-
                     //counth how many months
                     //when the month of registration is before birthday month
                     if (now.Month < m1)

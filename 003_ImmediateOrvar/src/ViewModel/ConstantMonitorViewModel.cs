@@ -1220,16 +1220,15 @@ namespace Immediate.Orvar.ViewModel
         /// The caller waits until the window is closed. The closing flag is passed on to
         /// InstructionsViewModel.
         /// </summary>
-        public void ShowInstructions(string _instruction, string buttonText = "Rozumiem", bool closing = false)
+        public void ShowInstructions(string instruction, string buttonText = "Rozumiem", bool closing = false)
         {
             try
             {
                 log.Debug("Show Instructions Called");
-                var temp = _instruction;
                 instructionsView = new InstructionsView();
                 instructionsVM = new InstructionsViewModel()
                 {
-                    InstructionText = temp,
+                    InstructionText = instruction,
                     instructionsWindow = instructionsView,
                     ButtonText = buttonText,
                     Closing = closing

@@ -663,9 +663,9 @@ namespace Immediate.Orvar.ViewModel
         /// Pokazuje okno z instrukcjami oraz zmienia tekst w przycisku na: "Rozumiem" lub 
         /// inny podany w argumencie buttonText
         /// </summary>
-        /// <param name="_instruction"></param>
+        /// <param name="instruction"></param>
         /// <param name="buttonText"></param>
-        public void ShowInstructions(string _instruction, string buttonText = "Rozumiem")
+        public void ShowInstructions(string instruction, string buttonText = "Rozumiem")
         {
             try
             {
@@ -673,7 +673,6 @@ namespace Immediate.Orvar.ViewModel
                 // Each call creates a new window and view model. ShowDialog blocks the caller
                 // until the window closes, which keeps the constructor, ButtonPress and
                 // compileResults waiting for the user.
-                string instruction = _instruction;
                 instructionsView = new InstructionsView();
                 // instructionsWindow is set so the dialog's Dismiss can close this very window.
                 instructionsVM = new InstructionsViewModel()

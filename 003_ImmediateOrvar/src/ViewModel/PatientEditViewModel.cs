@@ -235,7 +235,7 @@ namespace Immediate.Orvar.ViewModel
                 }
                 else
                 {
-                    return CurrentPatient.Sex.ToString();
+                    return CurrentPatient.Sex;
                 }
             }
             set
@@ -276,8 +276,7 @@ namespace Immediate.Orvar.ViewModel
             int.TryParse(Month, out month);
             int.TryParse(Year, out year);
 
-            DateTime currentDate = default(DateTime);
-            currentDate = DateTime.Now;
+            DateTime currentDate = DateTime.Now;
 
             if (!(day > 0 && day < 32 && month > 0 && month < 13 && year > 1900 && year < currentDate.Year + 1)
                 || day > DateTime.DaysInMonth(year, month))

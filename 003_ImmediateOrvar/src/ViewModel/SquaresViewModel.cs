@@ -1202,16 +1202,15 @@ namespace Immediate.Orvar.ViewModel
         /// Shows the given text in a new modal InstructionsView with the given button caption; the
         /// caller is held until the window closes.
         /// </summary>
-        public void ShowInstructions(string _instruction, string buttonText="Rozumiem")
+        public void ShowInstructions(string instruction, string buttonText="Rozumiem")
         {
             try
             {
                 log.Debug("Show instructions called");
-                string temp = _instruction;
                 instructionsView = new InstructionsView();
                 // The view model gets a reference to its own window, so InstructionsViewModel can
                 // close it.
-                instructionsVM = new InstructionsViewModel { InstructionText = temp, instructionsWindow = instructionsView, ButtonText=buttonText };
+                instructionsVM = new InstructionsViewModel { InstructionText = instruction, instructionsWindow = instructionsView, ButtonText=buttonText };
                 instructionsView.DataContext = instructionsVM;
                 instructionsView.ShowDialog();
             }

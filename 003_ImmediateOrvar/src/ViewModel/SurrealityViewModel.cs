@@ -275,7 +275,7 @@ namespace Immediate.Orvar.ViewModel
                         }
                         else
                         {
-                            log.Debug("Wrong Answer Registered"); ;
+                            log.Debug("Wrong Answer Registered");
                             wrongAnswers++;
                             wrongTimes.Add(TimeElapsed);
                             answers.Add(false);
@@ -837,12 +837,11 @@ namespace Immediate.Orvar.ViewModel
         /// blocks in ShowDialog until the subject closes it; callers rely on that blocking to order
         /// the test's steps. The button reads "Rozumiem" unless the caller passes another label.
         /// </summary>
-        public void ShowInstructions(string _instruction, string buttonText = "Rozumiem")
+        public void ShowInstructions(string instruction, string buttonText = "Rozumiem")
         {
             try
             {
                 log.Debug("Creating Instruction Window");
-                string instruction = _instruction;
                
                 instructionsView = new InstructionsView();
                 instructionsVM = new InstructionsViewModel();
