@@ -186,7 +186,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
 
         }
@@ -212,7 +211,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
        }
 
@@ -338,7 +336,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
           
         }
@@ -392,7 +389,6 @@ namespace Immediate.Orvar.ViewModel
                 // A modal dialog, so the caller's close of the test window waits until it is
                 // dismissed.
                 ShowInstructions("Test zakończony", "ok");
-                return;
             }
             catch (Exception e)
             {
@@ -402,7 +398,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
            
         }
@@ -527,7 +522,6 @@ namespace Immediate.Orvar.ViewModel
                     // Integer division truncates, so times of 300 and 401 give 350, not 350.5.
                     averageTime = (totalTime / (correctTimes.Count + wrongTimes.Count));
                 }
-                return;
 
             }
             catch (Exception e)
@@ -543,7 +537,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
             
         }
@@ -572,7 +565,6 @@ namespace Immediate.Orvar.ViewModel
                     SourceUri = testQuestions[testQuestion].Uri;
                     log.Trace("Set Image {0} ", SourceUri);
                 }
-                return;
             }
             catch (Exception e)
             {
@@ -582,7 +574,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
           
         }
@@ -828,7 +819,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
         }
 
@@ -861,7 +851,6 @@ namespace Immediate.Orvar.ViewModel
                 {
                     surrealityWindow.Close();
                 }
-                return;
             }
         }
 
