@@ -21,4 +21,4 @@ CREATE USER IF NOT EXISTS 'orvar'@'localhost' IDENTIFIED BY 'orvar';
 GRANT ALL PRIVILEGES ON orvar.* TO 'orvar'@'localhost';
 FLUSH PRIVILEGES;
 SQL
-mariadb orvar < 002_ImmediateOrvarData/sql/schema.sql
+mariadb orvar < Immediate.Orvar.Data/sql/schema.sql

@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 bash setup.sh
 dotnet build ImmediateOrvar.sln
-url=$(grep '^APIUrl=' 003_ImmediateOrvar/secure.config | cut -d= -f2-)
+url=$(grep '^APIUrl=' Immediate.Orvar/secure.config | cut -d= -f2-)
 mono stubs/LicenceServer/bin/Debug/net48/LicenceServer.exe "$url" > licence-server.log 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
