@@ -27,8 +27,8 @@ namespace Immediate.Orvar.ViewModel
         private Patient _CurrentPatient;
 
         /// <summary>
-        /// Loading a patient also refills Day, Month and Year from its Birthday and notifies SelectedSex
-        /// and the date fields, which depend on it.
+        /// Loading a patient also refills Day, Month and Year from its Birthday and notifies
+        /// SelectedSex and the date fields, which depend on it.
         /// </summary>
         public Patient CurrentPatient
         {
